@@ -13,18 +13,6 @@ using System.IO;
 using SimpleJSON;
 using System;
 
-public enum LeaderBoardFunction
-{
-    SaveAndFetch,
-
-    FetchLeaderBoards,
-    
-    FetchFriendsLeaderBoard,
-    FetchGlobalLeaderBoard,
-
-    SaveScoreState,
-}
-
 /// <summary>
 /// Static hub that runs leaderboard, score and profile work off the main thread on two
 /// BackgroundWorkers and draws the Facebook login popup. Init must run before any queueing or GUI
@@ -38,7 +26,7 @@ public class LeaderBoardConnector
     private static BackgroundWorker mainProcessor;
     private static BackgroundWorker profilePicFetcher;
 
-    private static NewsFeedConnector newsFeedConnector;
+    public static NewsFeedConnector newsFeedConnector;
 
     /// <summary>
     /// Each entry is an object[] whose first element is a LeaderBoardFunction; save tasks add

@@ -64,6 +64,7 @@ public class NewsFeedConnector : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
+		LeaderBoardConnector.newsFeedConnector = this;
 		/* Fetch Objects*/
 		try
 		{
