@@ -49,7 +49,7 @@ public static class Scenes
 		GameObject child = new GameObject(name);
 		child.transform.parent = parent.transform;
 		child.AddComponent<Renderer>();
-		if (text) child.AddComponent<TextMesh>().fontSize = 20;
+		if (text) child.AddComponent<TextMesh>().fontSize = 14;
 		return child;
 	}
 

@@ -49,6 +49,7 @@ public static class FB
 		}
 		IsLoggedIn = true;
 		UserId = id;
+		Debug.Log("[facebook] logged in as " + id);
 		AccessToken = "token-" + Guid.NewGuid().ToString("N");
 		Engine.Later(() => callback(new FBResult(MiniJSON.Json.Serialize(new Dictionary<string, object> { { "user_id", id }, { "access_token", AccessToken } }), null)));
 	}
@@ -65,6 +66,7 @@ public static class FB
 		FBResult result = IsLoggedIn && query.StartsWith("me")
 			? new FBResult(MiniJSON.Json.Serialize(new Dictionary<string, object> { { "id", UserId }, { "name", Setting("FB_USER_NAME") ?? string.Empty } }), null)
 			: new FBResult(null, IsLoggedIn ? "Unsupported query: " + query : "Not logged in");
+		Debug.Log("[facebook] " + query + ": " + (result.Text ?? result.Error));
 		Engine.Later(() => callback(result));
 	}
 

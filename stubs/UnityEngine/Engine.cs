@@ -43,9 +43,10 @@ namespace UnityEngine
 			Console.WriteLine(line);
 		}
 
-		/// <summary>Forgets every object, scene, prefab and input, and starts the clock and PlayerPrefs anew.</summary>
+		/// <summary>Destroys every object, forgets the scenes, prefabs and input, and starts the clock and PlayerPrefs anew.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in Live().Where(g => g.transform.parent == null)) go.DestroyTree();
 			objects.Clear(); scenes.Clear(); prefabs.Clear(); coroutines.Clear(); later.Clear(); inputEvents.Clear(); Drawn.Clear();
 			lock (log) log.Clear();
 			pendingLevel = -1;
@@ -203,7 +204,11 @@ namespace UnityEngine
 				due = later.Where(l => l.Key < Time.frameCount).ToList();
 				later.RemoveAll(due.Contains);
 			}
-			foreach (KeyValuePair<int, Action> l in due) l.Value();
+			foreach (KeyValuePair<int, Action> l in due)
+			{
+				try { l.Value(); }
+				catch (Exception e) { Debug.LogError(e.ToString()); }
+			}
 			foreach (Coroutine co in coroutines.ToList())
 			{
 				if (co.owner.destroyed) co.done = true;

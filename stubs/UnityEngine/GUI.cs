@@ -37,7 +37,7 @@ namespace UnityEngine
 		public static void Box(Rect position, string text, GUIStyle style) { Record("Box", position, text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Record("Label", position, text); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("Label", position, content.text); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { Record("Texture", position, image == null ? "(none)" : image.name); }
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { Record("Texture", position, image == null ? "(none)" : image.name ?? "(" + image.width + "x" + image.height + ")"); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, new GUIContent(text), style); }
 
 		public static bool Button(Rect position, GUIContent content, GUIStyle style)
