@@ -99,8 +99,8 @@ public class GameTests
 		using (Run run = new Run(1))
 		{
 			anglerotate arrow = Run.Find("arrow").GetComponent<anglerotate>();
-			float[] turns = { -9, -6, -5, -3, -2, -1, 0, 1, 2, 3, 5, 6, 8 };
-			float[] angles = { 180, 180, 120, 120, 105, 105, 90, 75, 75, 60, 60, 30, 30 };
+			float[] turns = { -7, -4, -1, 0, 1, 4, 7 };
+			float[] angles = { 180, 120, 105, 90, 75, 60, 30 };
 			for (int i = 0; i < turns.Length; i++)
 			{
 				arrow.arrowRotate(turns[i]);

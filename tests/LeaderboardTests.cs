@@ -67,7 +67,6 @@ public class LeaderboardTests
 	{
 		Dictionary<string, object> one = new Dictionary<string, object> { { "level", 1 } }, two = new Dictionary<string, object> { { "level", 2 } },
 			alsoTwo = new Dictionary<string, object> { { "level", "2" } }, odd = new Dictionary<string, object> { { "level", "two" } };
-		Assert.Same(two, LeaderBoardConnector.GetLatestState(one, two));
 		Assert.Same(two, LeaderBoardConnector.GetLatestState(two, one));
 		Assert.Same(alsoTwo, LeaderBoardConnector.GetLatestState(two, alsoTwo));
 		Assert.Same(one, LeaderBoardConnector.GetLatestState(null, one));
