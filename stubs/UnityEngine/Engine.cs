@@ -145,12 +145,11 @@ namespace UnityEngine
 			return Live().SelectMany(g => g.components.OfType<MonoBehaviour>().ToList());
 		}
 
-		static void Call(MonoBehaviour b, string method, params object[] args)
+		static void Call(MonoBehaviour b, string method)
 		{
-			MethodInfo m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
-				null, args.Select(a => a.GetType()).ToArray(), null);
+			MethodInfo m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 			if (m == null) return;
-			try { m.Invoke(b, args); }
+			try { m.Invoke(b, null); }
 			catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); }
 		}
 

@@ -158,7 +158,7 @@ namespace UnityEngine
 
 		static void CopyFields(object from, object to, Dictionary<object, object> map)
 		{
-			for (Type t = from.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
+			for (Type t = from.GetType(); !t.IsAssignableFrom(typeof(MonoBehaviour)); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
