@@ -20,7 +20,7 @@ public class BannerTests
 		return run;
 	}
 
-	static string Text(string name) { return Run.Find(name).GetComponent<TextMesh>().text; }
+	static string Text(string name) { return GameObject.Find(name).GetComponent<TextMesh>().text; }
 
 	[Fact]
 	public void TheFeedItemIsLaidOutWithTheCityTheWrappedCommentTheCountsAndTheScaledPhoto()
@@ -28,13 +28,13 @@ public class BannerTests
 		using (Run run = Banner("OK", "true"))
 		{
 			Assert.Equal("Pune, India", NewsFeedConnector.CountryCode);
-			Assert.False(Run.Find("NewsBanner").renderer.enabled);
+			Assert.False(GameObject.Find("NewsBanner").renderer.enabled);
 			string text = Text("Banner_Text1") + " " + Text("Banner_Text2");
 			Assert.Contains("\n", text);
 			Assert.Equal(Comment, string.Join(" ", text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)));
 			Assert.Equal("12", Text("Banner_Like_Count"));
 			Assert.Equal("3", Text("Banner_DisLike_Count"));
-			Texture photo = Run.Find("Banner_Image").renderer.material.mainTexture;
+			Texture photo = GameObject.Find("Banner_Image").renderer.material.mainTexture;
 			Assert.Equal(new[] { 1024, 37 }, new[] { photo.width, photo.height });
 		}
 	}
@@ -45,7 +45,7 @@ public class BannerTests
 		using (Run run = Banner("ZERO_RESULTS", "true"))
 		{
 			Assert.Null(NewsFeedConnector.CountryCode);
-			Assert.True(Run.Find("NewsBanner").renderer.enabled);
+			Assert.True(GameObject.Find("NewsBanner").renderer.enabled);
 			Assert.Equal("", Text("Banner_Text2"));
 		}
 	}
@@ -56,7 +56,7 @@ public class BannerTests
 		using (Run run = Banner("OK", "false"))
 		{
 			Assert.Equal("Pune, India", NewsFeedConnector.CountryCode);
-			Assert.True(Run.Find("NewsBanner").renderer.enabled);
+			Assert.True(GameObject.Find("NewsBanner").renderer.enabled);
 			Assert.Equal("", Text("Banner_Text2"));
 		}
 	}
@@ -83,7 +83,7 @@ public class BannerTests
 		using (Run run = new Run(0, "UNITY_SCREEN=1920x1080"))
 		{
 			run.Frames(1);
-			Vector3 scale = Run.Find("Background").transform.localScale;
+			Vector3 scale = GameObject.Find("Background").transform.localScale;
 			Assert.Equal(10f / 1080 * 1920 / 20.48f, scale.x, 3);
 			Assert.Equal(10f / 10.24f, scale.y, 3);
 		}

@@ -11,19 +11,19 @@ public class GameTests
 		using (Run run = new Run(1))
 		{
 			run.Frames(2);
-			GameObject ball = Run.Find("cricketBall"), sticks = GameObject.FindGameObjectWithTag("stick");
+			GameObject ball = GameObject.Find("cricketBall"), sticks = GameObject.FindGameObjectWithTag("stick");
 			Vector3 start = ball.transform.position;
 			run.Do(Throw);
 			Assert.False(ball.rigidbody.isKinematic);
 			Assert.True(ball.rigidbody.velocity.z > 0);
-			Assert.False(Run.Find("arrow").renderer.enabled);
+			Assert.False(GameObject.Find("arrow").renderer.enabled);
 			run.Do("collide cricketBall stick2");
 			Assert.Equal(2, swipeandroid.tempGamescore);
-			Assert.NotNull(Run.Find("Numberanimation(Clone)"));
+			Assert.NotNull(GameObject.Find("Numberanimation(Clone)"));
 			run.Do("wait 3.1");
 			Assert.True(ball.rigidbody.isKinematic);
 			Assert.Equal(start, ball.transform.position);
-			Assert.True(Run.Find("arrow").renderer.enabled);
+			Assert.True(GameObject.Find("arrow").renderer.enabled);
 			Assert.NotSame(sticks, GameObject.FindGameObjectWithTag("stick"));
 			run.Do(Throw, "collide cricketBall stick1");
 			Assert.Equal(3, swipeandroid.tempGamescore);
@@ -38,8 +38,8 @@ public class GameTests
 		using (Run run = new Run(1))
 		{
 			run.Do("frames 2", "swipe cricketBall 540 1500 540 1490");
-			Assert.True(Run.Find("cricketBall").rigidbody.isKinematic);
-			Assert.True(Run.Find("arrow").renderer.enabled);
+			Assert.True(GameObject.Find("cricketBall").rigidbody.isKinematic);
+			Assert.True(GameObject.Find("arrow").renderer.enabled);
 			run.Do(Throw, "collide cricketBall stick2", "collide cricketBall stick1");
 			Assert.Equal(2, swipeandroid.tempGamescore);
 		}
@@ -51,7 +51,7 @@ public class GameTests
 		using (Run run = new Run(1))
 		{
 			run.Do("frames 2", Throw);
-			GameObject arrow = Run.Find("arrow");
+			GameObject arrow = GameObject.Find("arrow");
 			run.Click("pauseBtn");
 			Assert.Equal(0, Time.timeScale);
 			run.Frames(100);
@@ -98,7 +98,7 @@ public class GameTests
 	{
 		using (Run run = new Run(1))
 		{
-			anglerotate arrow = Run.Find("arrow").GetComponent<anglerotate>();
+			anglerotate arrow = GameObject.Find("arrow").GetComponent<anglerotate>();
 			float[] turns = { -7, -4, -1, 0, 1, 4, 7 };
 			float[] angles = { 180, 120, 105, 90, 75, 60, 30 };
 			for (int i = 0; i < turns.Length; i++)

@@ -73,8 +73,6 @@ public sealed class Run : IDisposable
 		Do("click " + (r.x + r.width / 2) + " " + (r.y + r.height / 2));
 	}
 
-	public static GameObject Find(string name) { return GameObject.Find(name); }
-
 	public void Write(string path, string text) { Write(path, System.Text.Encoding.UTF8.GetBytes(text)); }
 
 	public void Write(string path, byte[] data)

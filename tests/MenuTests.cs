@@ -33,7 +33,7 @@ public class MenuTests
 			using (Run run = new Run(level))
 			{
 				run.Frames(2);
-				AudioSource music = Run.Find("Main Camera").audio;
+				AudioSource music = GameObject.Find("Main Camera").audio;
 				Assert.True(music.isPlaying);
 				run.Click("soundUnmutebtn");
 				Assert.True(Settings.getIsMute());

@@ -118,7 +118,7 @@ namespace UnityEngine
 
 		internal static void Created(Component c)
 		{
-			if (buildingAsset || !objects.Contains(c.gameObject)) return;
+			if (!objects.Contains(c.gameObject)) return;
 			if (deferred != null) deferred.Add(c);
 			else Awaken(c);
 		}
