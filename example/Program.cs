@@ -58,8 +58,9 @@ public static class Scenes
 		Camera("menuMusic");
 		GameObject manager = new GameObject("GameManager");
 		Placeholders(manager.AddComponent<GameManager>());
-		Placeholders(manager.AddComponent<EventDelegate>());
-		manager.AddComponent<playscreen>();
+		GameObject menu = new GameObject("Menu");
+		Placeholders(menu.AddComponent<EventDelegate>());
+		menu.AddComponent<playscreen>();
 		new GameObject("playbtn");
 		new GameObject("LeaderboardBtn");
 		new GameObject("fbshare");

@@ -95,6 +95,21 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AfterTheGameTheMenuAnswersATapOnceAndItsToggleStaysInTheMenu()
+	{
+		using (Run run = new Run(0, "FB_USER_ID=1001"))
+		{
+			run.Frames(2);
+			run.Click("ButtonYes");
+			run.Do("frames 2", "tap playbtn", "frames 2");
+			Assert.Single(Run.Drawn("Texture"), "soundUnmutebtn");
+			run.Click("backBtn");
+			run.Do("frames 2", "tap fbshare", "frames 2");
+			Assert.Single(Engine.Log, l => l.StartsWith("[facebook] feed post"));
+		}
+	}
+
+	[Fact]
 	public void BackOnAndroidAsksBeforeQuittingAndEscapeElsewhereQuits()
 	{
 		using (Run run = new Run(0, "UNITY_PLATFORM=Android"))
