@@ -466,8 +466,10 @@ public class LeaderboardUI : MonoBehaviour
 							rectLeaderBoardItem.width, Mathf.Max(rectLeaderBoardScroll.height, outerPanelHeight));
 						
 						// Update and IsScrollViewTouched read these copies, so the inertia and hit
-						// test use the rects from the last drawn frame.
-						scrollViewRect = rectLeaderBoardScroll;
+						// test use the rects from the last drawn frame; the hit test takes screen
+						// coordinates, so the scroll rect is moved by the group's position.
+						scrollViewRect = new Rect(rectLeaderBoardGroup.x + rectLeaderBoardScroll.x, rectLeaderBoardGroup.y + rectLeaderBoardScroll.y,
+							rectLeaderBoardScroll.width, rectLeaderBoardScroll.height);
 						innerScrollViewRect = innerScoreScrollRect;
 						
 						scoreScroll = GUI.BeginScrollView(rectLeaderBoardScroll, scoreScroll, innerScoreScrollRect, false, true);
@@ -588,7 +590,7 @@ public class LeaderboardUI : MonoBehaviour
 
             if (touch.phase == TouchPhase.Moved)
             {
-                if (!isInactivatedView)
+                if (!isInactivatedView && touch.deltaTime > 0)
                 {
                     if (menuView == MenuView.GlobalLeaderBoard || menuView == MenuView.FriendsLeaderBoard)
                     {
@@ -602,19 +604,19 @@ public class LeaderboardUI : MonoBehaviour
                 return;
             }
 
-            // touch ended
-            if (touch.phase == TouchPhase.Ended)
+            // touch ended inside the list; an end elsewhere leaves any running inertia as it is
+            if (touch.phase == TouchPhase.Ended && !isInactivatedView)
             {
                 // Only a flick of at least 10 pixels in the last sample starts inertia; smaller
                 // moves keep the prior speed, which is zero unless earlier inertia was still
                 // running.
-                if (Mathf.Abs(touch.deltaPosition.y) >= 10)
+                if (Mathf.Abs(touch.deltaPosition.y) >= 10 && touch.deltaTime > 0)
                 {
                     scrollVelocity = (int)(touch.deltaPosition.y / touch.deltaTime);
                 }
 
-                // The release time is recorded on every end, and it is the start point for the
-                // fade.
+                // The release time is recorded on every end inside the list, and it is the start
+                // point for the fade.
                 timeTouchPhaseEnded = Time.time;
             }
         }

@@ -29,6 +29,22 @@ public class LeaderboardTests
 	}
 
 	[Fact]
+	public void ADragAtTheFootOfTheListScrollsIt()
+	{
+		using (Run run = new Run(0, "APP42_STORE"))
+		{
+			run.Players(new string[0], Enumerable.Range(1, 10).Select(i => ("10" + i, "P" + i, i * 10)).ToArray());
+			run.Frames(2);
+			run.Click("ButtonNo");
+			run.Do("tap LeaderboardBtn");
+			Assert.True(run.Until(() => Rows().Length == 30));
+			float top = Engine.Drawn.First(d => d.text == "1").rect.y;
+			run.Do("drag 990 1850 -40", "frames 5");
+			Assert.True(Engine.Drawn.First(d => d.text == "1").rect.y < top);
+		}
+	}
+
+	[Fact]
 	public void AnEmptyAnswerKeepsTheRowsThereWere()
 	{
 		using (Run run = new Run(0))
