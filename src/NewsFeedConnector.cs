@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using MiniJSON;
 
@@ -99,8 +100,8 @@ public class NewsFeedConnector : MonoBehaviour
 	void Update()
 	{
                      
-                     // The comment and image arrive from separate coroutines; layout runs once, on
-                     // the first frame both are present.
+                     // The comment and image arrive from separate coroutines; layout runs on the
+                     // first frame both are present, and again when a new image arrives.
                      if(!this.isDisplayed && !string.IsNullOrEmpty(comment) && image != null)
 		{
 			SetDisplayState ();
@@ -178,6 +179,8 @@ public class NewsFeedConnector : MonoBehaviour
 				
 				var pre_textMesh1 = text1Object.GetComponent<TextMesh> ();
 				var pre_textMesh2 = text2Object.GetComponent<TextMesh> ();
+				// The comment is wrapped into the text meshes anew on every layout.
+				pre_textMesh1.text = pre_textMesh2.text = string.Empty;
 				
 				var predefined_guiStyle = new GUIStyle ();
 				// The second text mesh copies the first one's font settings so that text moved
@@ -310,7 +313,7 @@ public class NewsFeedConnector : MonoBehaviour
 				dislikeCountObject.GetComponent<TextMesh> ().text = disLikeCount.ToString ();
 				
 				// Marking both flags stops Update from laying out again until
-				// getGeographicalCoordinates clears them.
+				// getGeographicalCoordinates clears them, or a new image clears isDisplayed.
 				this.isDisplayed = true;
                                 this.isLoaded = true;
 			}
@@ -357,7 +360,7 @@ public class NewsFeedConnector : MonoBehaviour
 		
 		Latitude = Input.location.lastData.latitude;
 		Longitude = Input.location.lastData.longitude;
-		WWW www = new WWW ("https://maps.googleapis.com/maps/api/geocode/xml?latlng=" + Latitude + "," + Longitude + "&sensor=true");
+		WWW www = new WWW ("https://maps.googleapis.com/maps/api/geocode/xml?latlng=" + Latitude.ToString (CultureInfo.InvariantCulture) + "," + Longitude.ToString (CultureInfo.InvariantCulture) + "&sensor=true");
 		yield return www;
 		
 		if (www.error != null)
@@ -424,9 +427,9 @@ public class NewsFeedConnector : MonoBehaviour
 	
 	public void FormNewsFeedURL()
 	{	
-		// Coordinates are appended without formatting, so they use the current culture's number
-		// format.
-		NewsFeedURL = NewsFeedConnector.const_NewsFeedURL + "&latitude=" + Latitude + "&longitude=" + Longitude;
+		// Coordinates are written in the invariant culture, with a point whatever the device's
+		// number format.
+		NewsFeedURL = NewsFeedConnector.const_NewsFeedURL + "&latitude=" + Latitude.ToString (CultureInfo.InvariantCulture) + "&longitude=" + Longitude.ToString (CultureInfo.InvariantCulture);
 		
 	}
 	#endregion
@@ -471,7 +474,7 @@ public class NewsFeedConnector : MonoBehaviour
 				
 				if (NewsFeedJSON.ContainsKey ("success"))
 				{
-					isSuccess = NewsFeedJSON ["success"].ToString () == "true";
+					isSuccess = NewsFeedJSON ["success"].ToString ().ToLower () == "true";
 				}
 				
 				if (isSuccess && NewsFeedJSON.ContainsKey ("result"))
@@ -522,6 +525,11 @@ public class NewsFeedConnector : MonoBehaviour
 		{
 			try
 			{
+				// The texture held from an earlier fetch is released for the new one.
+				if (image != null)
+				{
+					Destroy (image);
+				}
 				image = www.texture;
 				int widthToUse = image.width;
 				int heightToUse = image.height;
@@ -550,8 +558,13 @@ public class NewsFeedConnector : MonoBehaviour
 				
 				if (isResizeReq)
 				{
+					Texture2D download = image;
 					image = ScaleTexture (image, widthToUse, heightToUse);
+					Destroy (download);
 				}
+				
+				// A new image is laid out again, even when Update showed the comment with an earlier one.
+				this.isDisplayed = false;
 			}
 			catch { }
 		}
