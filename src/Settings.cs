@@ -233,7 +233,7 @@ public static class Settings
 		 * two star  - remaining life = 2;
 		 * three stars - remaining life 3;
 		 * */
-		var levelRating = (livesLost == 0) ? 3 : ((livesLost <= 2) ? 2 : 1);
+		var levelRating = (livesLost == 0) ? 3 : ((livesLost <= 1) ? 2 : 1);
 		
 		Dictionary<string,object> levelDetail;
 		

@@ -19,7 +19,7 @@ public class SettingsTests
 			Assert.Equal("2", Rating(2));
 			Settings.setManifest(2, 10, 0, 0);
 			Assert.Equal("3", Rating(2));
-			Settings.setManifest(4, 10, 3, 0);
+			Settings.setManifest(4, 10, 2, 0);
 			Assert.Equal(new[] { "4", "1" }, new[] { Settings.getManifest()["level"].ToString(), Rating(4) });
 		}
 	}
