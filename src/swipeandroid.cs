@@ -230,7 +230,8 @@ public class swipeandroid : MonoBehaviour {
 				
 				Time.timeScale = 1;
 				
-				rigidbody.isKinematic=false;
+				// Only a ball in flight moves again; one at rest stays kinematic until a swipe.
+				rigidbody.isKinematic=!timestrip;
 				pauseBtnClicked = false;
 
 					  if (!Settings.getIsMute()) {

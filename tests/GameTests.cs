@@ -50,14 +50,19 @@ public class GameTests
 	{
 		using (Run run = new Run(1))
 		{
-			run.Do("frames 2", Throw);
-			GameObject arrow = GameObject.Find("arrow");
+			run.Frames(2);
+			run.Click("pauseBtn");
+			run.Click("playBtn");
+			GameObject ball = GameObject.Find("cricketBall"), arrow = GameObject.Find("arrow");
+			Assert.True(ball.rigidbody.isKinematic);
+			run.Do(Throw);
 			run.Click("pauseBtn");
 			Assert.Equal(0, Time.timeScale);
 			run.Frames(100);
 			Assert.False(arrow.renderer.enabled);
 			run.Click("playBtn");
 			Assert.Equal(1, Time.timeScale);
+			Assert.False(ball.rigidbody.isKinematic);
 			Assert.True(run.Until(() => arrow.renderer.enabled, 3.2f));
 			run.Click("backBtn");
 			Assert.Contains("[ads] interstitial shown", Engine.Log);
