@@ -268,8 +268,8 @@ public class LeaderBoardConnector
                         {
                             // Element 2 is the profile-picture URL; quotes and whitespace are
                             // trimmed because the stored value is taken from JObject.ToString().
-                            Stream stream = client.OpenRead((_details[2].ToString()).Trim(new char[] { ' ', '"', '\r', '\n' }));
                             byte[] buffer = new byte[16 * 1024];
+                            using (Stream stream = client.OpenRead((_details[2].ToString()).Trim(new char[] { ' ', '"', '\r', '\n' })))
                             using (MemoryStream ms = new MemoryStream())
                             {
                                 int read;
@@ -564,8 +564,8 @@ public class LeaderBoardConnector
 	
 	/// <summary>
 	/// Makes blocking storage calls, so it belongs on a worker thread; getUserName calls it from
-	/// the login callback thread. Picks the docId of the matching document, but the state check
-	/// always reads the first document.
+	/// the login callback thread. Picks the docId of the first matching document that holds a
+	/// saved state (stored as JSON text), else of the last one.
 	/// </summary>
 	public static void AddUser()
 	{
@@ -591,9 +591,9 @@ public class LeaderBoardConnector
 							try
 							{
 								_index = _index + 1;
-								Storage.JSONDocument doc = storageObj.jsonDocList[0];
+								Storage.JSONDocument doc = storageObj.jsonDocList[_index - 1];
 								var userData = (Dictionary<string, object>) MiniJSON.Json.Deserialize(doc.jsonDoc);
-								var userState = (Dictionary<string, object>)userData["userState"];
+								var userState = (string)userData["userState"];
 								_p = true;
 							}catch{
 								_p = false;
@@ -762,12 +762,8 @@ public class LeaderBoardConnector
                     }
                     catch
                     {
-                        // If the profile lookup throws, that score is edited to 0 on the service,
-                        // and the row is still added with an empty name.
-                        if (!string.IsNullOrEmpty(_playerId))
-                        {
-                            scoreBoardService.EditScoreValueById(score.scoreId, 0);
-                        }
+                        // If the profile lookup throws, the stored score is left as it is and the
+                        // row is still added with an empty name.
                     }
                     List<object> playerScoreData = new List<object>();
                     playerScoreData.Add(_playerId);

@@ -35,12 +35,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
 		{
 			return new Game(Store.BestScores(gameName, true, max));
 		}
-
-		/// <summary>Throws KeyNotFoundException for an id the store does not hold.</summary>
-		public Game EditScoreValueById(string scoreId, double value)
-		{
-			return new Game(new[] { Store.EditScore(scoreId, value) });
-		}
 	}
 
 	public class Game
@@ -51,7 +45,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
 		{
 			foreach (Store.ScoreRow row in rows)
 			{
-				scoreList.Add(new Score(row.Id, row.User, row.Value));
+				scoreList.Add(new Score(row.User, row.Value));
 			}
 		}
 
@@ -62,14 +56,11 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
 
 		public class Score
 		{
-			public string scoreId;
-
 			private readonly string userName;
 			private readonly double value;
 
-			internal Score(string scoreId, string userName, double value)
+			internal Score(string userName, double value)
 			{
-				this.scoreId = scoreId;
 				this.userName = userName;
 				this.value = value;
 			}

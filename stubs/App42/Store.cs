@@ -94,21 +94,6 @@ namespace com.shephertz.app42.paas.sdk.csharp
 			}
 		}
 
-		internal static ScoreRow EditScore(string id, double value)
-		{
-			lock (Gate)
-			{
-				ScoreRow row = scores.FirstOrDefault(s => s.Id == id);
-				if (row == null)
-				{
-					throw new KeyNotFoundException("No score with id '" + id + "'.");
-				}
-				row.Value = value;
-				Save();
-				return row.Copy();
-			}
-		}
-
 		/// <summary>Each user's best score in the game (the earlier of equal ones), highest first.</summary>
 		internal static List<ScoreRow> BestScores(string game, bool friendsOnly, int max)
 		{
