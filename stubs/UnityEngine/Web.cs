@@ -47,11 +47,14 @@ namespace UnityEngine
 			return System.IO.File.Exists(path) ? path : null;
 		}
 
-		/// <summary>The scripts' own WebClient calls are answered from the same folder.</summary>
+		/// <summary>
+		/// The scripts' own WebClient calls are answered from the same folder. The prefixes are
+		/// longer than the built-in "http:" and "https:", so they take precedence over them.
+		/// </summary>
 		internal static void RegisterFolderForWebClient()
 		{
-			WebRequest.RegisterPrefix("http:", new FolderRequest());
-			WebRequest.RegisterPrefix("https:", new FolderRequest());
+			WebRequest.RegisterPrefix("http://", new FolderRequest());
+			WebRequest.RegisterPrefix("https://", new FolderRequest());
 		}
 
 		sealed class FolderRequest : WebRequest, IWebRequestCreate
