@@ -258,6 +258,12 @@ public class LeaderBoardConnector
             {
                 try
                 {
+                    // The same list can be queued again before this runs; a row that already
+                    // holds its picture is left as it is.
+                    if (_details.Count > 4)
+                    {
+                        continue;
+                    }
                     if (loadedProfilePics.ContainsKey(_details[0].ToString()))
                     {
                         _details.Add(loadedProfilePics[_details[0].ToString()]);
@@ -736,7 +742,7 @@ public class LeaderBoardConnector
                                 try
                                 {
                                     JObject jDoc = JObject.Parse(jsonDocList[_index].jsonDoc);
-                                    string _name = jDoc["name"].ToString();
+                                    string _name = jDoc["name"].ToString().Trim(new char[] { '"' });
                                     string _profilePic = jDoc["profilePic"].ToString();
                                     _p = true;
                                     

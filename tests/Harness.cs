@@ -84,13 +84,13 @@ public sealed class Run : IDisposable
 
 	public string Store { get { return File.ReadAllText(Path.Combine(Dir, "store.json")); } }
 
-	/// <summary>A store file of players (id, name, score); friends lists the ids that count as friends.</summary>
+	/// <summary>A store file of players (id, name, score), each picture at http://pics.test/id; friends lists the ids that count as friends.</summary>
 	public void Players(string[] friends, params (string id, string name, int score)[] players)
 	{
 		Write("store.json", "{\"friends\":[" + string.Join(",", friends.Select(f => "\"" + f + "\"")) + "],\"scores\":["
 			+ string.Join(",", players.Select(p => "{\"game\":\"BreakTheBails_Easy\",\"user\":\"" + p.id + "\",\"value\":" + p.score + "}"))
 			+ "],\"documents\":[" + string.Join(",", players.Select(p => "{\"db\":\"BreakTheBailsDB\",\"collection\":\"FBUserDetails\",\"json\":{\"userId\":\""
-			+ p.id + "\",\"name\":\"" + p.name + "\",\"profilePic\":\"\"}}")) + "]}");
+			+ p.id + "\",\"name\":\"" + p.name + "\",\"profilePic\":\"http://pics.test/" + p.id + "\"}}")) + "]}");
 	}
 
 	/// <summary>A plain PNG of one colour.</summary>

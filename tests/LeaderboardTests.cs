@@ -13,14 +13,19 @@ public class LeaderboardTests
 		using (Run run = new Run(0, "FB_USER_ID=1001", "FB_USER_NAME=Priya", "UNITY_PLATFORM=Android", "APP42_STORE"))
 		{
 			run.Players(new[] { "1003" }, ("1002", "Asha", 340), ("1003", "Ben", 260), ("1004", "Chloe", 410));
+			run.Write("www/pics.test/1003", Run.Png(8, 8));
 			run.Frames(2);
 			run.Click("ButtonYes");
+			run.Do("frames 5", "tap playbtn", "frames 2", "swipe cricketBall 540 1500 540 900", "collide cricketBall stick2");
+			run.Click("backBtn");
 			run.Do("frames 5", "tap LeaderboardBtn");
-			Assert.True(run.Until(() => Rows().Length == 9));
-			Assert.Equal(new[] { "1", "\"Chloe\"", "410", "2", "\"Asha\"", "340", "3", "\"Ben\"", "260" }, Rows());
+			Assert.True(run.Until(() => Rows().Length == 12));
+			Assert.Equal(new[] { "1", "Chloe", "410", "2", "Asha", "340", "3", "Ben", "260", "4", "Priya", "2" }, Rows());
+			run.Do("frames 30");
 			run.Click("FRIENDS");
 			run.Frames(1);
-			Assert.Equal(new[] { "1", "\"Ben\"", "260" }, Rows());
+			Assert.Equal(new[] { "1", "Ben", "260" }, Rows());
+			Assert.Contains("(8x8)", Run.Drawn("Texture"));
 			run.Click("CloseTexture");
 			Assert.Equal(0, Application.loadedLevel);
 			run.Do("frames 2", "tap LeaderboardBtn", "frames 2", "key Escape");
