@@ -30,7 +30,7 @@ public class NewsFeedConnector : MonoBehaviour
 	private GameObject dislikeIconObject;
 	private GameObject likeCountObject;
 	private GameObject dislikeCountObject;
-	private GameObject gooismileIconObject;
+	private GameObject cyvofenSmileIconObject;
 	
 	private bool isLoaded;
 	private bool isDisplayed;
@@ -50,7 +50,7 @@ public class NewsFeedConnector : MonoBehaviour
 	private static string firstName = string.Empty;
 	private static string lastName = string.Empty;
 	private static string imageURL = string.Empty;
-	private static bool isCyvofenSimle = false;
+	private static bool isCyvofenSmile = false;
 	private static Texture2D image = null;
 	
 	public static string CountryCode = string.Empty;
@@ -76,7 +76,7 @@ public class NewsFeedConnector : MonoBehaviour
 			likeCountObject = gameObject.transform.FindChild("Banner_Like_Count").gameObject;
 			dislikeIconObject = gameObject.transform.FindChild("Banner_DisLike_Icon").gameObject;
 			dislikeCountObject = gameObject.transform.FindChild("Banner_DisLike_Count").gameObject;
-			gooismileIconObject = gameObject.transform.FindChild("Banner_CyvofenSmile").gameObject;
+			cyvofenSmileIconObject = gameObject.transform.FindChild("Banner_CyvofenSmile").gameObject;
 		}
 		catch { }
 
@@ -122,7 +122,7 @@ public class NewsFeedConnector : MonoBehaviour
 						// The blank banner shows exactly when the detail parts are hidden, so one
 						// of the two is always visible.
 						renderer.enabled = isBlank;
-						imageObject.renderer.enabled = gooismileIconObject.renderer.enabled = dislikeCountObject.renderer.enabled = dislikeIconObject.renderer.enabled = likeCountObject.renderer.enabled = likeIconObject.renderer.enabled = text2Object.renderer.enabled = text1Object.renderer.enabled = !isBlank;               
+						imageObject.renderer.enabled = cyvofenSmileIconObject.renderer.enabled = dislikeCountObject.renderer.enabled = dislikeIconObject.renderer.enabled = likeCountObject.renderer.enabled = likeIconObject.renderer.enabled = text2Object.renderer.enabled = text1Object.renderer.enabled = !isBlank;               
 				
 			if (!isBlank)
 			{
@@ -304,11 +304,11 @@ public class NewsFeedConnector : MonoBehaviour
 				{
 					// When both areas hold text, the side text is raised by its own rendered
 					// height scaled by 20/17 above the lower text.
-					var imgWdth = pre_textMesh1.renderer.bounds.size.y / (newsfeedWidth / 20f);
-					text1Object.transform.position = new Vector3 (text1Object.transform.position.x, text2Object.transform.position.y + imgWdth, text1Object.transform.position.z);
+					var textRaise = pre_textMesh1.renderer.bounds.size.y / (newsfeedWidth / 20f);
+					text1Object.transform.position = new Vector3 (text1Object.transform.position.x, text2Object.transform.position.y + textRaise, text1Object.transform.position.z);
 				}
 				
-				gooismileIconObject.renderer.enabled = isCyvofenSimle;
+				cyvofenSmileIconObject.renderer.enabled = isCyvofenSmile;
 				likeCountObject.GetComponent<TextMesh> ().text = likeCount.ToString ();
 				dislikeCountObject.GetComponent<TextMesh> ().text = disLikeCount.ToString ();
 				
@@ -491,7 +491,7 @@ public class NewsFeedConnector : MonoBehaviour
 						firstName = Convert.ToString (NewsFeedResult ["first_name"]);
 						lastName = Convert.ToString (NewsFeedResult ["last_name"]);
 						imageURL = Convert.ToString (NewsFeedResult ["photo"]);
-						isCyvofenSimle = Convert.ToString (NewsFeedResult ["cyvofenSmile"]).ToLower () == "true";
+						isCyvofenSmile = Convert.ToString (NewsFeedResult ["cyvofenSmile"]).ToLower () == "true";
 						
 						if (!string.IsNullOrEmpty (imageURL))
 						{
