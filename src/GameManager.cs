@@ -23,7 +23,7 @@ public class GameManager : MonoBehaviour {
 	private static Rect rectPopupGroup, rectPopupBox, rectPopupContent, rectPopupClose, rectPopupHeading,
                   rectPopupButton_1_1, rectPopupButton_1_2;
 	
-	bool _facebookAexit =false;
+	bool _showExitPrompt =false;
 
 
 	void Awake (){
@@ -113,7 +113,7 @@ public class GameManager : MonoBehaviour {
             // The login prompt shows only in scene 0, after the Facebook SDK is initialised and
             // while not logged in. It stays hidden once dismissed and while the exit prompt is
             // open.
-            if (LeaderBoardConnector.isFBInit && !FB.IsLoggedIn && LeaderBoardConnector.isShowFBLogin && !_facebookAexit) {
+            if (LeaderBoardConnector.isFBInit && !FB.IsLoggedIn && LeaderBoardConnector.isShowFBLogin && !_showExitPrompt) {
                 facebookLoginChk = true;
                 GUI.BeginGroup (rectPopupGroup);
                 GUI.Box (rectPopupBox, "", ui3xBoxStyle);      
@@ -131,7 +131,7 @@ public class GameManager : MonoBehaviour {
             }
 			// The exit prompt reuses the login popup's rects and is drawn after it, so it appears
 			// on top.
-			if(_facebookAexit) {
+			if(_showExitPrompt) {
                 GUI.BeginGroup (rectPopupGroup);
                 GUI.Box (rectPopupBox, "", ui3xBoxStyle);
                 GUIHelper.drawCustomLabel (rectPopupContent, new GUIContent("Are you sure?\n\n You want to exit?"), uiButtonStyle);
@@ -141,7 +141,7 @@ public class GameManager : MonoBehaviour {
                 }
                 GUI.DrawTexture (rectPopupButton_1_2, ButtonNo, ScaleMode.ScaleToFit);
                 if (GUI.Button (rectPopupButton_1_2, "", uiMediumPlainLabelStyle)) {
-                    _facebookAexit = false;
+                    _showExitPrompt = false;
                 }
                 GUI.EndGroup ();
             }
@@ -185,7 +185,7 @@ public class GameManager : MonoBehaviour {
                 // On Android, Back only opens the exit prompt, and only in scene 0. Other
                 // platforms quit immediately on Escape.
                 if (Application.loadedLevel == 0) {
-                    _facebookAexit = true;
+                    _showExitPrompt = true;
                 }
             }
 
