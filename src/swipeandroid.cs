@@ -21,10 +21,10 @@ public class swipeandroid : MonoBehaviour {
 	float minFlyHitForce = 9.5f;
 	float minUpDir = 0.5f;
 	float minSwipeDist = 0.1f;
-	int fremeFrq = 30;
+	int frameFrq = 30;
 	GameObject dirArrow;
 	public static int tempGamescore = 0;
-	int bonuScore;
+	int bonusScore;
 	
 	//arrow
 	private bool isTouchDown = false;
@@ -112,8 +112,8 @@ public class swipeandroid : MonoBehaviour {
 
 		startTime  =	Time.time;
 		InitialStickPos = GameObject.FindGameObjectWithTag ("stick").transform.position;
-		// -1 keeps the screen from dimming during play.
-		Screen.sleepTimeout=-1;
+		// NeverSleep keeps the screen from dimming during play.
+		Screen.sleepTimeout=SleepTimeout.NeverSleep;
 		GetComponent<TrailRenderer> ().enabled=false;
 		
 		ballTurndisplay = new Rect(Screen.width/2 - 30, Screen.height/2 +70, 150, 80);
@@ -289,18 +289,18 @@ public class swipeandroid : MonoBehaviour {
             GetComponent<AudioSource>().PlayOneShot(hitStickSound);
 	
 			if(hitName == "stick2"){
-				bonuScore = 1;
+				bonusScore = 1;
 				StartCoroutine(numberAnim(2));
 			}
 			else {
 				
-				bonuScore = 0;
+				bonusScore = 0;
 			}
 
 
 		
 			// A normal hit adds 1, and the middle stick adds 2.
-			tempGamescore=tempGamescore+1+bonuScore;
+			tempGamescore=tempGamescore+1+bonusScore;
 			////changing leaderboard score
 			if (tempGamescore > PlayerPrefs.GetInt ("GameScore")) {
 				
@@ -435,7 +435,7 @@ public class swipeandroid : MonoBehaviour {
 		}
 
 		// Forces a collection every 30 frames.
-		if (Time.frameCount % fremeFrq == 0) {
+		if (Time.frameCount % frameFrq == 0) {
 			GC.Collect ();
 				}
 
