@@ -153,14 +153,14 @@ public class LeaderboardUI : MonoBehaviour
 		}
 		
 		
-		// AdsShowed shifts the leaderboard group down and shortens the box and scroll area by the
+		// adsOffset shifts the leaderboard group down and shortens the box and scroll area by the
 		// same amount to leave room for ads. It must be set before the layout rects below are
 		// built.
 		if(Settings.AdsDisplayStatus){
-			AdsShowed = 55;
+			adsOffset = 55;
 		}
 		else{
-			AdsShowed = 0;
+			adsOffset = 0;
 		}
 		
 		
@@ -240,9 +240,9 @@ public class LeaderboardUI : MonoBehaviour
 		
 		// The group starts _tabTopVar above the padding and grows by twice that value, giving room
 		// for the raised tab headers.
-		rectLeaderBoardGroup = new Rect(stackedItemsLeftPadding, stackedItemsLeftPadding-_tabTopVar + AdsShowed, guiHelper.ScreenWidth-stackedItemsLeftPadding*2f,
+		rectLeaderBoardGroup = new Rect(stackedItemsLeftPadding, stackedItemsLeftPadding-_tabTopVar + adsOffset, guiHelper.ScreenWidth-stackedItemsLeftPadding*2f,
 			guiHelper.ScreenHeight-stackedItemsLeftPadding*2f + _tabTopVar*2);
-		rectLeaderBoardBox = new Rect(0, tabHeight + _tabTopVar, rectLeaderBoardGroup.width, rectLeaderBoardGroup.height- tabHeight - _tabTopVar - AdsShowed);
+		rectLeaderBoardBox = new Rect(0, tabHeight + _tabTopVar, rectLeaderBoardGroup.width, rectLeaderBoardGroup.height- tabHeight - _tabTopVar - adsOffset);
 		
 		float headingWidth = submenuHeadWidth*0.7f;
 		float scoreHeadingHeight = btnHeight;
@@ -261,7 +261,7 @@ public class LeaderboardUI : MonoBehaviour
 		rectScoreHard = new Rect(rectScoreMedium.xMax, rectScoreEasy.y, rectScoreEasy.width, rectScoreEasy.height);
 		
 		rectLeaderBoardScroll = new Rect(stackedItemsTopPadding, rectLeaderBoardHead.yMax + scoreHeadingHeight, rectLeaderBoardBox.width-stackedItemsTopPadding*2,
-			rectLeaderBoardGroup.height-rectLeaderBoardHead.yMax-stackedItemsTopPadding-scoreHeadingHeight-AdsShowed);
+			rectLeaderBoardGroup.height-rectLeaderBoardHead.yMax-stackedItemsTopPadding-scoreHeadingHeight-adsOffset);
 		rectLeaderBoardItem = new Rect(0f, 0f, rectLeaderBoardScroll.width-20f, guiHelper.value(150));
 		rectAchievementItem = new Rect(0f, 0f, rectLeaderBoardScroll.width-20f, guiHelper.value(200));
 		rectLeaderBoardSubItem_1 = new Rect(8f, 0, rectLeaderBoardItem.width * 0.1f, rectLeaderBoardItem.height);
@@ -337,7 +337,7 @@ public class LeaderboardUI : MonoBehaviour
 		scoreScroll = new Vector2(0f, 0f);
 		
 		// The screen is kept awake while this view is open.
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 		// The connector draws its login popup with these styles, so they must be built before the
 		// first OnGUI.
@@ -510,7 +510,7 @@ public class LeaderboardUI : MonoBehaviour
 								}
 							}else{
 								GUI.DrawTexture(rectLeaderBoardSubItem_2,
-								              (Texture)DefaultAvatar, ScaleMode.ScaleToFit);
+								              DefaultAvatar, ScaleMode.ScaleToFit);
 							}
 							
 							GUIHelper.drawCustomLabel(rectLeaderBoardSubItem_3,
@@ -635,7 +635,7 @@ public class LeaderboardUI : MonoBehaviour
 		// The game scene load is made once from LateUpdate, after the GUI pass; isSceneLoaded
 		// stops a repeated load on later frames.
 		if(isLoadSceneReq && !isSceneLoaded) {
-			PlayerPrefs.SetInt("DevMode", (int)0);
+			PlayerPrefs.SetInt("DevMode", 0);
 			Application.LoadLevel("game");
 			isSceneLoaded = true;
 		}
@@ -643,6 +643,6 @@ public class LeaderboardUI : MonoBehaviour
     
     //Ads GUI parameteres
 	
-	float AdsShowed ;
+	float adsOffset ;
 
 }
