@@ -91,7 +91,7 @@ public class LeaderBoardConnector
             /* GUI Init */
             guiHelper = new GUIHelper();
 			rectPopupGroup = guiHelper.createCenteredRect(guiHelper.value(675), guiHelper.value(450));
-            float Corners = guiHelper.value(60);
+            float headingHeight = guiHelper.value(60);
             float _buttonWidth = guiHelper.value(120);
             float _headingWidth = guiHelper.value(360);
             // Layout is relative to the popup group. For example, a 675 by 450 group gives content
@@ -100,8 +100,7 @@ public class LeaderBoardConnector
             float _contentWidth = 0.8f * rectPopupGroup.width;
             float _contentHeight = 0.17f * rectPopupGroup.height;
             float _spaceX = 0.1f * rectPopupGroup.height;
-            float _spaceX_Half = _spaceX * 0.3f;
-            rectPopupBox = new Rect(0, Corners, rectPopupGroup.width, rectPopupGroup.height - Corners);
+            rectPopupBox = new Rect(0, headingHeight, rectPopupGroup.width, rectPopupGroup.height - headingHeight);
             rectPopupClose = new Rect(rectPopupGroup.x + rectPopupGroup.width - 0.7f * _buttonWidth, rectPopupGroup.y, _buttonWidth, _buttonWidth);
             rectPopupHeading = new Rect((rectPopupGroup.width - _headingWidth) / 2f, guiHelper.value(10), _headingWidth, _contentHeight * 1.2f);
             rectPopupContent = new Rect((rectPopupBox.width - _contentWidth) / 2f, _spaceX * 2.2f, _contentWidth, _contentHeight * 2 );
@@ -563,7 +562,6 @@ public class LeaderBoardConnector
 	
 	public static void SaveScoreAndState(int score, int difficulty, Dictionary<string, object> levelData)
 	{
-		string stateJSON = MiniJSON.Json.Serialize(Settings.getManifest());
 		mainProcessorTasksQueue.Add(new object[] {LeaderBoardFunction.SaveScoreState, score, difficulty, levelData, Settings.getManifest()});
         ProcessTaskInQueue();
 	}
@@ -581,7 +579,7 @@ public class LeaderBoardConnector
 			storageService.SetQuery(Collection_Name, _query);
 			try
 			{
-				Storage storageObj =	(Storage)storageService.FindDocumentsByQuery(DB_NAME, Collection_Name, _query);
+				Storage storageObj =	storageService.FindDocumentsByQuery(DB_NAME, Collection_Name, _query);
 				// No document matches this userId, so a new profile document is inserted.
 				if(storageObj.jsonDocList.Count <= 0)
 				{
@@ -589,7 +587,7 @@ public class LeaderBoardConnector
 				}
 				else
 				{
-					bool _p = false; int _index = 0;
+					bool _found = false; int _index = 0;
 					do{
 						try
 						{
@@ -600,12 +598,12 @@ public class LeaderBoardConnector
 								Storage.JSONDocument doc = storageObj.jsonDocList[_index - 1];
 								var userData = (Dictionary<string, object>) MiniJSON.Json.Deserialize(doc.jsonDoc);
 								var userState = (string)userData["userState"];
-								_p = true;
+								_found = true;
 							}catch{
-								_p = false;
+								_found = false;
 							}
 						}catch{}
-					} while(_p == false && _index < storageObj.jsonDocList.Count);
+					} while(_found == false && _index < storageObj.jsonDocList.Count);
 				}
 			}catch{
 				// Any lookup failure also inserts a profile, so a service error can produce a
@@ -734,7 +732,7 @@ public class LeaderBoardConnector
                     try
                     {
                         IList<Storage.JSONDocument> jsonDocList = storageService.FindDocumentsByQuery(DB_NAME, Collection_Name, _query).GetJsonDocList();
-                        int _index = 0; bool _p = false;
+                        int _index = 0; bool _found = false;
                         if (jsonDocList.Count > 0)
                         {
                             do
@@ -744,7 +742,7 @@ public class LeaderBoardConnector
                                     JObject jDoc = JObject.Parse(jsonDocList[_index].jsonDoc);
                                     string _name = jDoc["name"].ToString().Trim(new char[] { '"' });
                                     string _profilePic = jDoc["profilePic"].ToString();
-                                    _p = true;
+                                    _found = true;
                                     
                                     if(!string.IsNullOrEmpty(_name))
                                     {
@@ -752,7 +750,7 @@ public class LeaderBoardConnector
                                     }
                                     else
                                     {
-                                    	_p = false;
+                                    	_found = false;
                                     }
                                     
                                     if(!string.IsNullOrEmpty(_profilePic))
@@ -760,10 +758,10 @@ public class LeaderBoardConnector
                                     	_playerProfilePic = _profilePic;
                                     }
                                 }
-                                catch{_p = false;}
+                                catch{_found = false;}
                                 _index++;
                             }
-                            while (_p == false && (_index < jsonDocList.Count));
+                            while (_found == false && (_index < jsonDocList.Count));
                         }
                     }
                     catch
